@@ -1,4 +1,4 @@
-using LayoutEditor;
+using static LayoutEditor;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.IO;

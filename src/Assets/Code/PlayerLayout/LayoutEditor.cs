@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.XR.Interaction.Toolkit;
-using Logger = Xsolla.Core.Logger;
 
 public class LayoutEditor : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Xsolla.Core;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.IO;

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class NetworkStarter : MonoBehaviour
+{
+    public bool ConnectionInProgress { get; set; }
+}

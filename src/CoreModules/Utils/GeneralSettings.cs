@@ -1,0 +1,4 @@
+public static class GeneralSettings
+{
+    public const string FavoriteLayout = nameof(FavoriteLayout);
+}

@@ -1,0 +1,4 @@
+public static class PlayerUtils
+{
+    public static Player LocalPlayer { get; set; }
+}
