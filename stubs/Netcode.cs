@@ -14,7 +14,6 @@ namespace Unity.Netcode
         public static NetworkManager Singleton { get; private set; }
         public bool IsListening { get; private set; }
         public bool IsServer { get; private set; }
-        public bool IsClient { get; private set; }
         public ulong LocalClientId { get; private set; }
         public IReadOnlyList<ulong> ConnectedClientsIds => _connectedClientsIds;
 
@@ -28,7 +27,7 @@ namespace Unity.Netcode
 
         public bool StartHost()
         {
-            IsListening = IsServer = IsClient = true;
+            IsListening = IsServer = true;
             _connectedClientsIds.Add(LocalClientId);
             return true;
         }

@@ -35,6 +35,7 @@ namespace UnityEngine
         // One frame: objects of a loaded scene wake, then Start, FixedUpdate, Update, coroutines and destroys.
         public static void Step(float deltaTime)
         {
+            World.FlushDestroys();
             Time.frameCount++;
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
