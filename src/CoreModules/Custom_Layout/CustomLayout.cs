@@ -84,9 +84,9 @@ public class CustomLayout : NetworkBehaviour
             layout += parts[i].ToString();
         }
 
-        var reader = JsonSerializer.Create();
+        var jsonSerializer = JsonSerializer.Create();
         var jsonReader = new JsonTextReader(new StringReader(layout));
-        _layout = reader.Deserialize<List<LayoutUnitInfo>>(jsonReader);
+        _layout = jsonSerializer.Deserialize<List<LayoutUnitInfo>>(jsonReader);
 
         Load();
     }

@@ -22,9 +22,9 @@ public class CustomLayoutServer : MonoBehaviour
     {
         Logger.Log($"{_logStart} Save");
 
-        var reader = JsonSerializer.Create();
+        var jsonSerializer = JsonSerializer.Create();
         var jsonReader = new JsonTextReader(new StringReader(layoutTxt));
-        List<LayoutEditor.LayoutUnitInfo> layout = reader.Deserialize<List<LayoutEditor.LayoutUnitInfo>>(jsonReader);
+        List<LayoutEditor.LayoutUnitInfo> layout = jsonSerializer.Deserialize<List<LayoutEditor.LayoutUnitInfo>>(jsonReader);
 
         if (layout == null || layout.Count == 0)
         {

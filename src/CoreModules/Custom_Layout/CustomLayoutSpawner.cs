@@ -11,9 +11,9 @@ public class CustomLayoutSpawner : MonoBehaviour
     {
         if (Utils.IsOffline)
         {
-            var nlobby = NetworkManager.Singleton.GetComponent<NetworkStarter>();
+            var networkStarter = NetworkManager.Singleton.GetComponent<NetworkStarter>();
 
-            if (!nlobby.ConnectionInProgress)
+            if (!networkStarter.ConnectionInProgress)
             {
                 var layout = Instantiate(_customLayoutTemplate);
                 layout.Init(_container);
