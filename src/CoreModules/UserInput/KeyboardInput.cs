@@ -151,7 +151,7 @@ public class KeyboardInput : MonoBehaviour
     private void UpdateMovement()
     {
         Data.Actions.Enable();
-        Vector2 moveInput = new(_mapHMD.FindAction("Move").ReadValue<Vector2>().x, _mapHMD.FindAction("Move").ReadValue<Vector2>().y);
+        Vector2 moveInput = _mapHMD.FindAction("Move").ReadValue<Vector2>();
         Data.Mover.UpdateKeyboardInput(moveInput);
     }
 
@@ -161,11 +161,11 @@ public class KeyboardInput : MonoBehaviour
         var leftHandTransform = Data.leftHandController.transform;
         var rightHandTransform = Data.rightHandController.transform;
 
-        float camPosZ = 0.3f * transform.localScale.x;
+        float camHeightOffset = 0.3f * transform.localScale.x;
         float camOffset = 0.5f * transform.localScale.x;
 
-        Vector3 camLocalPos = new(camTransform.position.x, camTransform.position.y - camPosZ, camTransform.position.z);
-        Vector3 camForwardPos = camLocalPos + camTransform.forward * camOffset;
+        Vector3 camLoweredPos = new(camTransform.position.x, camTransform.position.y - camHeightOffset, camTransform.position.z);
+        Vector3 camForwardPos = camLoweredPos + camTransform.forward * camOffset;
 
         float horizontalCenterOffset = _handsCenterOffset * transform.localScale.x;
         Vector3 leftHandOffset = leftHandTransform.right * horizontalCenterOffset;
@@ -194,10 +194,10 @@ public class KeyboardInput : MonoBehaviour
         var lookDelta = _mapHMD.FindAction("Cam Look").ReadValue<Vector2>();
 
         float verticalAngle = lookDelta.y * -1 * _verticalSensitivity * Time.deltaTime;
-        float horizontAngle = lookDelta.x * 1 * _horizontalSensitivity * Time.deltaTime;
+        float horizontalAngle = lookDelta.x * _horizontalSensitivity * Time.deltaTime;
 
         Quaternion camRot = Data.camera.transform.localRotation;
-        Quaternion horizontalRotation = Quaternion.AngleAxis(horizontAngle, Vector3.up);
+        Quaternion horizontalRotation = Quaternion.AngleAxis(horizontalAngle, Vector3.up);
         Quaternion verticalRotation = Quaternion.AngleAxis(verticalAngle, Vector3.right);
 
         camRot *= verticalRotation;
