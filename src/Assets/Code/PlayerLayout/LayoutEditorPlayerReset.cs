@@ -61,14 +61,14 @@ public class LayoutEditorPlayerReset : MonoBehaviour
 
     private bool CheckView()
     {
-        var a = _data.camera.transform.forward;
-        var b = a;
-        b.y = 0;
-        var dot = Vector3.Dot(a, b);
-        var mag = b.magnitude * a.magnitude;
+        var forward = _data.camera.transform.forward;
+        var flatForward = forward;
+        flatForward.y = 0;
+        var dot = Vector3.Dot(forward, flatForward);
+        var mag = flatForward.magnitude * forward.magnitude;
         var angle = Mathf.Acos(dot / mag) * Mathf.Rad2Deg;
 
-        if (a.y < 0)
+        if (forward.y < 0)
         {
             angle *= -1;
         }
