@@ -10,10 +10,10 @@ public class LayoutUnit : MonoBehaviour
     [SerializeField] private bool _setup;
     [SerializeField] private LayoutUnitSetup _unitSetup;
     
-    [SerializeField, Foldout("Override")] private Rigidbody _rb;
-    [SerializeField, Foldout("Override")] private XRGrabInteractable _interactable;
-    [SerializeField, Foldout("Override")] private Collider _grabTrigger;
-    [SerializeField, Foldout("Override")] private Transform _attach;
+    [SerializeField, Foldout(overrideHeader)] private Rigidbody _rb;
+    [SerializeField, Foldout(overrideHeader)] private XRGrabInteractable _interactable;
+    [SerializeField, Foldout(overrideHeader)] private Collider _grabTrigger;
+    [SerializeField, Foldout(overrideHeader)] private Transform _attach;
     
     [SerializeField, Foldout("Reset Setup")] private bool _resetSetup;
 
